@@ -45,13 +45,13 @@ public class BoardLogic : MonoBehaviour
         // setup.
         if (gameboard_pawns_layout <= 0)
         {
-            SetupDefaultPlayer(board_player1_pieces, GameLogic.teams.ATTACK);
-            SetupDefaultPlayer(board_player2_pieces, GameLogic.teams.DEFENSE);
+            SetupDefaultPlayer(ref board_player1_pieces, GameLogic.teams.ATTACK);
+            SetupDefaultPlayer(ref board_player2_pieces, GameLogic.teams.DEFENSE);
         }
         else
         {
-            SetupCustomPlayer(board_player1_pieces, GameLogic.teams.ATTACK);
-            SetupCustomPlayer(board_player2_pieces, GameLogic.teams.DEFENSE);
+            SetupCustomPlayer(ref board_player1_pieces, GameLogic.teams.ATTACK);
+            SetupCustomPlayer(ref board_player2_pieces, GameLogic.teams.DEFENSE);
         }
 
         // Guard flags depend on every piece being placed, so they are computed last.
@@ -179,9 +179,9 @@ public class BoardLogic : MonoBehaviour
             board_tiles[index_diag_2].GetComponent<BoardTile>().GetPiece() : null;
         GameObject piece_at_double_tile_front = index_front_double < board_size_squared ? board_tiles[index_front_double].GetComponent<BoardTile>().GetPiece() : null;
 
-        // piece_at_tile_front is also null when index_front is off the board, so this branch
-        // assumes the pawn is not on its last row.
-        if (!piece_at_tile_front)
+        // piece_at_tile_front is also null when index_front is off the board, so the forward
+        // move needs index_front on the board.
+        if (!piece_at_tile_front && index_front < board_size_squared)
         {
             moves[1] = board_tiles[index_front];
         }
@@ -256,7 +256,7 @@ public class BoardLogic : MonoBehaviour
                 {
                     // With include_team_pieces every occupied target counts, so own pieces are
                     // included as guarded tiles.
-                    emptyTileOrEnemy = !include_team_pieces && !(targetPiece.GetComponent<BoardPiece>().GetPieceTeam() == team);
+                    emptyTileOrEnemy = include_team_pieces || !(targetPiece.GetComponent<BoardPiece>().GetPieceTeam() == team);
                 }
             }
             if (gridCondition && emptyTileOrEnemy)
@@ -578,10 +578,9 @@ public class BoardLogic : MonoBehaviour
         }
     }
 
-    private void SetupDefaultPlayer(GameObject[] player_pieces, GameLogic.teams player_team)
+    private void SetupDefaultPlayer(ref GameObject[] player_pieces, GameLogic.teams player_team)
     {
-        // Assigns only the local parameter, so the board_player arrays are never filled by this
-        // call.
+        // Passed by reference, so this fills the board_player array that CleanArrays clears.
         player_pieces = new GameObject[(int)board_size * 2];
 
         uint piece_index = 0;
@@ -644,10 +643,9 @@ public class BoardLogic : MonoBehaviour
         }
     }
 
-    private void SetupCustomPlayer(GameObject[] player_pieces, GameLogic.teams player_team)
+    private void SetupCustomPlayer(ref GameObject[] player_pieces, GameLogic.teams player_team)
     {
-        // Assigns only the local parameter, so the board_player arrays are never filled by this
-        // call.
+        // Passed by reference, so this fills the board_player array that CleanArrays clears.
         player_pieces = new GameObject[(int)board_size * 2];
 
         uint piece_index = 0;

@@ -62,8 +62,8 @@ public class CameraController : MonoBehaviour
         inputYaw = 0;
         StartCoroutine(VerticalInputLockCoroutine());
 
-        // The camera turns to the side of the team that did not just become current.
-        if (team == GameLogic.teams.DEFENSE)
+        // The camera turns to the side of the team that just became current.
+        if (team == GameLogic.teams.ATTACK)
             targetYaw = attackYaw;
         else
             targetYaw = defenceYaw;

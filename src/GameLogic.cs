@@ -79,6 +79,10 @@ public class GameLogic : MonoBehaviour
             if (timer < 0)
             {
                 SwapPlayerTurn();
+                tile_selected = null;
+                piece_selected = null;
+                piece_legalmoves_tiles = null;
+                DestroyLegalMovesHighlights();
             }
 
             HandleInputs();
@@ -178,6 +182,13 @@ public class GameLogic : MonoBehaviour
                     // Guards are recomputed after the move and before the opposite team is woken.
                     GetComponent<BoardLogic>().GuardAllTiles();
                     GetComponent<BoardLogic>().AwakeAllPiecesOfOppositeTeam(turn_current_player);
+
+                    // The move ends the selection, so neither player can move this piece again
+                    // through it.
+                    tile_selected = null;
+                    piece_selected = null;
+                    piece_legalmoves_tiles = null;
+                    DestroyLegalMovesHighlights();
                 }
                 else//Select Unit
                 {
