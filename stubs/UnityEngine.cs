@@ -202,7 +202,7 @@ namespace UnityEngine
                 {
                     Type field_type = field.FieldType;
                     if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && field.GetValue(component) == null &&
-                        field_type.IsClass && field_type.IsSerializable && !field_type.IsArray && field_type != typeof(string))
+                        field_type.IsClass && field_type.IsDefined(typeof(SerializableAttribute), false) && !field_type.IsArray && field_type != typeof(string))
                     {
                         field.SetValue(component, Activator.CreateInstance(field_type));
                     }
