@@ -37,6 +37,14 @@ public static class View
     }
 
     /// <summary>
+    /// The squares that the selection markers stand on.
+    /// </summary>
+    public static string[] Markers()
+    {
+        return Object.FindObjectsOfType<BoardPieceSelection>().Select(m => SquareAt(m.transform.position)).ToArray();
+    }
+
+    /// <summary>
     /// A square: its piece (upper case for player 1, lower case for player 2, '.' for none), 'z'
     /// where it sleeps, '@' where the selection marker stands, '*' where a move highlight stands.
     /// </summary>
@@ -55,8 +63,7 @@ public static class View
         {
             text.Append(". ");
         }
-        bool marker = Object.FindObjectsOfType<BoardPieceSelection>().Any(s => SquareAt(s.transform.position) == square);
-        text.Append(marker ? '@' : Highlights().Split(' ').Contains(square) ? '*' : ' ');
+        text.Append(Markers().Contains(square) ? '@' : Highlights().Split(' ').Contains(square) ? '*' : ' ');
         return text.ToString();
     }
 

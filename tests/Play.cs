@@ -43,7 +43,7 @@ static class Play
     public static int Posts(string wwise_event) => AudioEngine.posted.Count(p => p.name == wwise_event);
     public static BoardPiece Piece(string square) => Host.Tile(square).GetComponent<BoardTile>().GetPiece()?.GetComponent<BoardPiece>();
     public static string Rank(int rank) => string.Concat("abcdefgh".Select(file => View.Square($"{file}{rank}")[0]));
-    public static string[] Markers => Object.FindObjectsOfType<BoardPieceSelection>().Select(m => View.SquareAt(m.transform.position)).ToArray();
+    public static string[] Markers => View.Markers();
 
     /// <summary>
     /// Arranges a position on the board's own tiles: with keep, only the pieces on those squares
