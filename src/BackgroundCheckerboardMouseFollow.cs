@@ -12,8 +12,8 @@ public class BackgroundCheckerboardMouseFollow : MonoBehaviour
 
     void Update()
     {
-        // Maps the mouse x to -1..1 across the screen width, e.g. x 960 of 1920 gives 0.
-        float mouseX = (Input.mousePosition.x / Screen.currentResolution.width) * 2f - 1f;
+        // Maps the mouse x to -1..1 across the window width, e.g. x 960 of 1920 gives 0.
+        float mouseX = (Input.mousePosition.x / Screen.width) * 2f - 1f;
 
         // Frame-rate scaled lerp eases toward at most maxRotation degrees the opposite way of the
         // mouse.

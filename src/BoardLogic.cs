@@ -131,6 +131,11 @@ public class BoardLogic : MonoBehaviour
                 generated_piece.transform.eulerAngles = new Vector3(0, 180, 0);
             }
 
+            // The new piece takes the pawn's slot in its team's array, so CleanArrays clears it
+            // too.
+            GameObject[] team_pieces = isTeamA ? board_player1_pieces : board_player2_pieces;
+            team_pieces[System.Array.IndexOf(team_pieces, piece_selected)] = generated_piece;
+
             // The pawn object is destroyed, so callers must replace their references with the
             // returned piece.
             Destroy(piece_selected);

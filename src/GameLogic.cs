@@ -79,6 +79,8 @@ public class GameLogic : MonoBehaviour
             if (timer < 0)
             {
                 SwapPlayerTurn();
+                // A turn passed on time ends like a move, so the sleep count of its pieces goes on.
+                GetComponent<BoardLogic>().AwakeAllPiecesOfOppositeTeam(turn_current_player);
                 tile_selected = null;
                 piece_selected = null;
                 piece_legalmoves_tiles = null;
@@ -145,9 +147,9 @@ public class GameLogic : MonoBehaviour
                         }
                         if (AudioManager.Instance != null)
                         {
-                            // && binds tighter than ||, so the defender half of this check is
-                            // tested even once intense_music is set.
-                            if (!intense_music && attackPieceCount < attackPieceStartCount / 2 || defencePieceCount < defencePieceStartCount / 2)
+                            // The intense state is set once, when either team first falls under
+                            // half.
+                            if (!intense_music && (attackPieceCount < attackPieceStartCount / 2 || defencePieceCount < defencePieceStartCount / 2))
                             {
                                 AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.InGame_Intense);
                                 intense_music = true;

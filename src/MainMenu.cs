@@ -34,9 +34,7 @@ public class MainMenu : MonoBehaviour
     public void LoadMenu()
     {
         SceneManager.LoadScene("MainMenu");
-        // These calls assume AudioManager.Instance exists, unlike the null-checked calls
-        // elsewhere.
-        AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Title);
+        if (AudioManager.Instance != null) AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Title);
         Time.timeScale = 1;
         PlayUISound();
     }
@@ -44,14 +42,14 @@ public class MainMenu : MonoBehaviour
     public void LoadGameSelection()
     {
         SceneManager.LoadScene("GameSelection");
-        AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Menu);
+        if (AudioManager.Instance != null) AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Menu);
         PlayUISound();
     }
 
     public void LoadCredits()
     {
         SceneManager.LoadScene("Credits");
-        AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Menu);
+        if (AudioManager.Instance != null) AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.Menu);
         PlayUISound();
     }
 
@@ -87,7 +85,7 @@ public class MainMenu : MonoBehaviour
     public void StartGame()
     {
         SceneManager.LoadScene(selectedLevel);
-        AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.InGame_Calm);
+        if (AudioManager.Instance != null) AudioManager.Instance.MusicWrapper.AdvanceTo(MusicWrapper.MusicState.InGame_Calm);
         PlayUISound();
     }
 

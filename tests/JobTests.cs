@@ -182,6 +182,9 @@ public class JobTests
         Play.Run("wait 29");
         Assert.Equal("2", Play.Text("playerNumber"));
         Assert.Equal("30", Play.Time);
+        // A pawn that sat out its player's next turn on time wakes for the turn after it.
+        Play.Run("click e7", "click e5", "click d2", "click d4", "click d7", "click d6", "wait 31", "click c7", "click c6");
+        Assert.True(Play.Piece("d4").IsAwake());
     }
 
     [Fact]
@@ -276,14 +279,18 @@ public class JobTests
         Assert.False(Play.Shown("suddenDeath"));
     }
 
-    [Fact]
-    public void RegenerateBoardRebuildsTheStartingLayoutWithNoOldPieceLeft()
+    [Theory]
+    [InlineData(1)] // king and pawns
+    [InlineData(2)] // the full set
+    public void RegenerateBoardRebuildsTheStartingLayoutWithNoOldPieceLeft(int level)
     {
-        Play.Level(2);
-        Play.Run("click e2", "click e4", "menu Regenerate Board");
+        Play.Level(level);
+        Play.Arrange("d7-d3");
+        // The pawn that captures becomes a bishop, which goes with the old set too.
+        Play.Run("click e2", "click d3", "menu Regenerate Board");
         Assert.Equal(32, Object.FindObjectsOfType<BoardPiece>().Length);
         Assert.Equal(64, Object.FindObjectsOfType<BoardTile>().Length);
-        Assert.Equal(new[] { "PPPPPPPP", "........" }, new[] { 2, 4 }.Select(Play.Rank));
+        Assert.Equal(new[] { "PPPPPPPP", "........", "pppppppp" }, new[] { 2, 3, 7 }.Select(Play.Rank));
     }
 
     [Fact]
