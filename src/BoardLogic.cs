@@ -239,8 +239,6 @@ public class BoardLogic : MonoBehaviour
             new Vector2Int(-1, 2), new Vector2Int(1, 2),new Vector2Int(2, 1),new Vector2Int(2, -1),
             new Vector2Int(1, -2),new Vector2Int(-1, -2),new Vector2Int(-2, -1),new Vector2Int(-2, 1) };
 
-        GameObject[] final_moves;
-
         GameLogic.teams team = tile.GetComponent<BoardTile>().GetPiece().GetComponent<BoardPiece>().GetPieceTeam();
 
         System.Collections.Generic.List<GameObject> board_tile_positions = new System.Collections.Generic.List<GameObject>();
@@ -270,9 +268,7 @@ public class BoardLogic : MonoBehaviour
             }
         }
 
-        final_moves = board_tile_positions.ToArray();
-
-        return final_moves;
+        return board_tile_positions.ToArray();
     }
 
     public GameObject[] SearchBishopMoves(GameObject tile, bool include_team_pieces = false)
@@ -309,14 +305,14 @@ public class BoardLogic : MonoBehaviour
     private GameObject[] AccessibleTilesInDirection(int tile_index, Vector2Int[] directions, bool include_team_pieces, uint range_of_movement = 0, bool movement_restricted = false)
     {
         GameLogic.teams team = board_tiles[tile_index].GetComponent<BoardTile>().GetPiece().GetComponent<BoardPiece>().GetPieceTeam();
-        Vector2Int pos = new Vector2Int((int)tile_index % (int)board_size, (int)tile_index / (int)board_size);
+        Vector2Int pos = new Vector2Int(tile_index % (int)board_size, tile_index / (int)board_size);
         System.Collections.Generic.List<Vector2Int> board_tile_positions = new System.Collections.Generic.List<Vector2Int>();
 
         foreach (var direction in directions)
         {
             bool direction_path_is_not_blocked = true;
             Vector2Int next_tile = pos;
-            uint ite_placeholder = 0;
+            uint steps_in_direction = 0;
             while (direction_path_is_not_blocked)
             {
                 Vector2Int next_pos = next_tile + direction; // Get next tile over the same direction
@@ -362,11 +358,11 @@ public class BoardLogic : MonoBehaviour
                         direction_path_is_not_blocked = false;
                     }
                 }
-                ite_placeholder++;
+                steps_in_direction++;
 
                 // Counts steps in this direction, so the king stops after one whatever the square
                 // held.
-                if (range_of_movement != 0 && ite_placeholder >= range_of_movement)
+                if (range_of_movement != 0 && steps_in_direction >= range_of_movement)
                 {
                     direction_path_is_not_blocked = false;
                 }
@@ -586,7 +582,7 @@ public class BoardLogic : MonoBehaviour
     private void SetupDefaultPlayer(ref GameObject[] player_pieces, GameLogic.teams player_team)
     {
         // Passed by reference, so this fills the board_player array that CleanArrays clears.
-        player_pieces = new GameObject[(int)board_size * 2];
+        player_pieces = new GameObject[board_size * 2];
 
         uint piece_index = 0;
         bool isTeamA = player_team == GameLogic.teams.ATTACK;
@@ -651,7 +647,7 @@ public class BoardLogic : MonoBehaviour
     private void SetupCustomPlayer(ref GameObject[] player_pieces, GameLogic.teams player_team)
     {
         // Passed by reference, so this fills the board_player array that CleanArrays clears.
-        player_pieces = new GameObject[(int)board_size * 2];
+        player_pieces = new GameObject[board_size * 2];
 
         uint piece_index = 0;
         bool isTeamA = player_team == GameLogic.teams.ATTACK;
