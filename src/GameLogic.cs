@@ -127,8 +127,8 @@ public class GameLogic : MonoBehaviour
                         // Any pawn upgrade happens only on a capture, before the piece is moved.
                         piece_selected = GetComponent<BoardLogic>().UpgradePawn(piece_selected);
 
-                        GameObject backup_piece = tile_highlighted.GetComponent<BoardTile>().GetPiece();
-                        if (backup_piece.GetComponent<BoardPiece>().GetPieceType() == BoardPiece.piece_type.KING)
+                        GameObject captured_piece = tile_highlighted.GetComponent<BoardTile>().GetPiece();
+                        if (captured_piece.GetComponent<BoardPiece>().GetPieceType() == BoardPiece.piece_type.KING)
                         {
                             // The game ends on the king's capture, but the move is still carried
                             // out below.
@@ -136,7 +136,7 @@ public class GameLogic : MonoBehaviour
                             
                             //Player loses/wins UI Text in Update()
                         }
-                        switch (backup_piece.GetComponent<BoardPiece>().GetPieceTeam())
+                        switch (captured_piece.GetComponent<BoardPiece>().GetPieceTeam())
                         {
                             case teams.ATTACK:
                                 attackPieceCount--;
